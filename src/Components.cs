@@ -154,13 +154,11 @@ namespace UngodlyGFX
         /// <summary>Size of the render target at the current render scale.</summary>
         public static Vector2Int CurrentTargetSize()
         {
-            // Ignores MasterEnable and the near-1 skip in OnPreRender, so this can report a scaled
-            // size while no scaling happens.
-            if (!Cfg.RenderScaleEnable.Value) return new Vector2Int(Screen.width, Screen.height);
+            // Reports what OnPreRender renders: the screen size when scaling is off or skipped,
+            // else the scaled size with the same 16-pixel floor.
             float scale = Mathf.Clamp(Cfg.RenderScale.Value, 0.25f, 2f);
-            // No 16-pixel floor here, unlike OnPreRender, so very small scales can report a
-            // smaller size than the texture actually used.
-            return new Vector2Int(Mathf.RoundToInt(Screen.width * scale), Mathf.RoundToInt(Screen.height * scale));
+            if (!Cfg.MasterEnable.Value || !Cfg.RenderScaleEnable.Value || Mathf.Abs(scale - 1f) < 0.005f) return new Vector2Int(Screen.width, Screen.height);
+            return new Vector2Int(Mathf.Max(16, Mathf.RoundToInt(Screen.width * scale)), Mathf.Max(16, Mathf.RoundToInt(Screen.height * scale)));
         }
     }
 

@@ -378,11 +378,11 @@ namespace UngodlyGFX
             if (Cfg.ShadowsOverride.Value)
             {
                 _shadowsEnforced = true;
-                ShadowQuality sq = Cfg.ShadowMode.Value == ShadowModeChoice.Off ? ShadowQuality.Disable
+                ShadowQuality sq = Cfg.ShadowMode.Value == ShadowModeChoice.Disable ? ShadowQuality.Disable
                     : Cfg.ShadowMode.Value == ShadowModeChoice.HardOnly ? ShadowQuality.HardOnly : ShadowQuality.All;
                 if (QualitySettings.shadows != sq) QualitySettings.shadows = sq;
                 if (!Mathf.Approximately(QualitySettings.shadowDistance, Cfg.ShadowDistance.Value)) QualitySettings.shadowDistance = Cfg.ShadowDistance.Value;
-                ShadowResolution sr = Cfg.ShadowResolution.Value;
+                ShadowResolution sr = (ShadowResolution)Cfg.ShadowResolution.Value;
                 if (QualitySettings.shadowResolution != sr) QualitySettings.shadowResolution = sr;
                 int cas = Cfg.ShadowCascades.Value;
                 // Cascade counts of 1 and 3 are rounded up to 2 and 4. Only 0, 2 and 4 are passed
@@ -654,7 +654,7 @@ namespace UngodlyGFX
                     a.Intensity = Cfg.AmplifyAoIntensity.Value;
                     a.Radius = Cfg.AmplifyAoRadius.Value;
                     a.PowerExponent = Cfg.AmplifyAoPower.Value;
-                    a.SampleCount = Cfg.AmplifyAoSamples.Value;
+                    a.SampleCount = (AmplifyOcclusion.SampleCountLevel)Cfg.AmplifyAoSamples.Value;
                     a.Downsample = Cfg.AmplifyAoDownsample.Value;
                     a.BlurEnabled = Cfg.AmplifyAoBlur.Value;
                     a.BlurSharpness = Cfg.AmplifyAoBlurSharpness.Value;
@@ -690,7 +690,7 @@ namespace UngodlyGFX
                 {
                     s.m_OcclusionIntensity = Cfg.SssaoIntensity.Value;
                     s.m_Radius = Cfg.SssaoRadius.Value;
-                    s.m_Quality = Cfg.SssaoQuality.Value;
+                    s.m_Quality = (SimpleScreenSpaceAmbientOcclusion.Quality)Cfg.SssaoQuality.Value;
                     s.m_Downsampling = Cfg.SssaoDownsampling.Value;
                 }
                 else if (!Cfg.SssaoTweak.Value)

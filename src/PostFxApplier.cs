@@ -16,6 +16,7 @@ internal class PostFxApplier
 	private sealed class FSnap { public bool Had; public bool Override; public float V; }
 	private sealed class BSnap { public bool Had; public bool Override; public bool V; }
 	private sealed class ISnap { public bool Had; public bool Override; public int V; }
+	private sealed class ESnap { public bool Had; public bool Override; public object V; }
 
 	private sealed class EffectSnap
 	{
@@ -25,6 +26,7 @@ internal class PostFxApplier
 		public readonly Dictionary<string, FSnap> F = new Dictionary<string, FSnap>();
 		public readonly Dictionary<string, BSnap> B = new Dictionary<string, BSnap>();
 		public readonly Dictionary<string, ISnap> I = new Dictionary<string, ISnap>();
+		public readonly Dictionary<string, ESnap> E = new Dictionary<string, ESnap>();
 	}
 
 	private sealed class ProfileSnap
@@ -151,6 +153,12 @@ internal class PostFxApplier
 		es.I[key] = new ISnap { Had = p != null, Override = p != null && p.overrideState, V = p != null ? p.value : 0 };
 	}
 
+	private static void SnapE<T>(EffectSnap es, string key, ParameterOverride<T> p)
+	{
+		if (es.E.ContainsKey(key)) return;
+		es.E[key] = new ESnap { Had = p != null, Override = p != null && p.overrideState, V = p != null ? p.value : default(T) };
+	}
+
 	private static void RestF(EffectSnap es, string key, FloatParameter p)
 	{
 		FSnap s;
@@ -175,6 +183,14 @@ internal class PostFxApplier
 		if (p == null || !es.I.TryGetValue(key, out s) || !s.Had) return;
 		p.overrideState = s.Override;
 		p.value = s.V;
+	}
+
+	private static void RestE<T>(EffectSnap es, string key, ParameterOverride<T> p)
+	{
+		ESnap s;
+		if (p == null || !es.E.TryGetValue(key, out s) || !s.Had) return;
+		p.overrideState = s.Override;
+		p.value = (T)s.V;
 	}
 
 	// Shared Off/Leave/ForceOn mechanics. ForceOn activates and enables the
@@ -269,14 +285,13 @@ internal class PostFxApplier
 			SnapF(es, "intensity", ao.intensity);
 			SnapF(es, "radius", ao.radius);
 			SnapB(es, "ambientOnly", ao.ambientOnly);
+			SnapE(es, "quality", ao.quality);
 			bool apply = Cfg.PpAoTweak.Value || es.AddedByUs;
 			if (Cfg.PpAoMode.Value != FxMode.ForceOff && apply)
 			{
 				ao.intensity.overrideState = true; ao.intensity.value = Cfg.PpAoIntensity.Value;
 				ao.radius.overrideState = true; ao.radius.value = Cfg.PpAoRadius.Value;
-				// Quality is set but never snapshotted, so neither the Leave path nor RestoreAll
-				// puts it back.
-				ao.quality.overrideState = true; ao.quality.value = Cfg.PpAoQuality.Value;
+				ao.quality.overrideState = true; ao.quality.value = (AmbientOcclusionQuality)Cfg.PpAoQuality.Value;
 				ao.ambientOnly.overrideState = true; ao.ambientOnly.value = Cfg.PpAoAmbientOnly.Value;
 			}
 			else if (!apply)
@@ -284,6 +299,7 @@ internal class PostFxApplier
 				RestF(es, "intensity", ao.intensity);
 				RestF(es, "radius", ao.radius);
 				RestB(es, "ambientOnly", ao.ambientOnly);
+				RestE(es, "quality", ao.quality);
 			}
 		}
 
@@ -405,18 +421,19 @@ internal class PostFxApplier
 		ResolveEffect<DepthOfField>(p, ps, Cfg.DofMode.Value, out skip);
 
 		// ---- ScreenSpaceReflections --------------------------------------
-		// The preset is pinned only when the effect is forced on.
+		// The preset is pinned only when the effect is forced on, and put back once the mode
+		// leaves ForceOn.
 		ScreenSpaceReflections ssr = ResolveEffect<ScreenSpaceReflections>(p, ps, Cfg.SsrMode.Value, out es);
-		// The preset is not snapshotted, so it keeps the pinned value after the mode leaves
-		// ForceOn.
+		if (ssr != null) SnapE(es, "preset", ssr.preset);
 		if (ssr != null && Cfg.SsrMode.Value == FxMode.ForceOn)
 		{
-			ssr.preset.overrideState = true; ssr.preset.value = Cfg.SsrPreset.Value;
+			ssr.preset.overrideState = true; ssr.preset.value = (ScreenSpaceReflectionPreset)Cfg.SsrPreset.Value;
 		}
+		else RestE(es, "preset", ssr?.preset);
 	}
 
 	// Anti-aliasing - per camera, not per profile. The layer's original AA
-	// settings are remembered, so switching back to Auto restores exactly what
+	// settings are remembered, so switching back to GameDefault restores exactly what
 	// the game shipped with.
 	public void ApplyLayerAa(List<Camera> cams)
 	{
@@ -446,9 +463,9 @@ internal class PostFxApplier
 			}
 
 			AaChoice aa = Cfg.AaMode.Value;
-			if (aa == AaChoice.Auto)
+			if (aa == AaChoice.GameDefault)
 			{
-				// Only layers we changed are written back. A layer first seen while Auto is active
+				// Only layers we changed are written back. A layer first seen while GameDefault is active
 				// is left exactly as it is.
 				if (snap.Applied)
 				{
@@ -466,7 +483,7 @@ internal class PostFxApplier
 				continue;
 			}
 
-			// Setting Applied before the switch makes Auto and RestoreAll write back the snapshot
+			// Setting Applied before the switch makes GameDefault and RestoreAll write back the snapshot
 			// even when only the mode changed, as with Off.
 			if (!snap.Applied) snap.Applied = true;
 			switch (aa)
@@ -483,7 +500,7 @@ internal class PostFxApplier
 					break;
 				case AaChoice.SMAA:
 					layer.antialiasingMode = PostProcessLayer.Antialiasing.SubpixelMorphologicalAntialiasing;
-					layer.subpixelMorphologicalAntialiasing.quality = Cfg.SmaaQuality.Value;
+					layer.subpixelMorphologicalAntialiasing.quality = (SubpixelMorphologicalAntialiasing.Quality)Cfg.SmaaQuality.Value;
 					break;
 				case AaChoice.TAA:
 					layer.antialiasingMode = PostProcessLayer.Antialiasing.TemporalAntialiasing;
@@ -587,6 +604,7 @@ internal class PostFxApplier
 			RestF(es, "intensity", ao.intensity);
 			RestF(es, "radius", ao.radius);
 			RestB(es, "ambientOnly", ao.ambientOnly);
+			RestE(es, "quality", ao.quality);
 		}
 		else if (eff is ColorGrading cg)
 		{
@@ -617,6 +635,7 @@ internal class PostFxApplier
 			RestF(es, "size", grn.size);
 			RestB(es, "colored", grn.colored);
 		}
+		else if (eff is ScreenSpaceReflections ssr) RestE(es, "preset", ssr.preset);
 	}
 
 	// Reused across scene changes so the transient list doesn't alloc each time.
