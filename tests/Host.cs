@@ -29,10 +29,11 @@ public abstract class HostTest : IDisposable
         Directory.Delete(Dir, true);
     }
 
-    /// <summary>Boots the game, loads the plugin and the first scene, and runs the first frame.</summary>
-    protected void Load(string cfgFile = null)
+    /// <summary>Boots the game, loads the plugin and the first scene (with what the test adds to it), and runs the first frame.</summary>
+    protected void Load(string cfgFile = null, Action<string> alsoInScene = null)
     {
         Game.Boot();
+        Engine.SceneBuilder += alsoInScene;
         Paths.ConfigPath = Dir;
         if (cfgFile != null) File.WriteAllText(CfgPath, cfgFile);
         var manager = new GameObject("BepInEx_Manager");
