@@ -58,8 +58,10 @@ public class PostFxTests : HostTest
         Assert.True(Effect<Grain>(Find<PostProcessVolume>().sharedProfile).active);
     }
 
-    [Fact]
-    public void Ao_quality_and_ssr_preset_are_put_back_when_their_override_ends()
+    [Theory]
+    [InlineData(false)]
+    [InlineData(true)]
+    public void Ao_quality_and_ssr_preset_are_put_back_when_their_override_or_the_master_switch_ends(bool byMasterSwitch)
     {
         Load();
         Cfg.PpAoTweak.Value = true;
@@ -70,22 +72,8 @@ public class PostFxTests : HostTest
         Assert.Equal(AmbientOcclusionQuality.Lowest, Effect<AmbientOcclusion>(GameProfile).quality.value);
         Assert.Equal(ScreenSpaceReflectionPreset.Overkill, Effect<ScreenSpaceReflections>(GameProfile).preset.value);
 
-        Cfg.PpAoTweak.Value = false;
-        Cfg.SsrMode.Value = FxMode.GameDefault;
-        Frames();
-        Assert.Equal(AmbientOcclusionQuality.High, Effect<AmbientOcclusion>(GameProfile).quality.value);
-        Assert.Equal(ScreenSpaceReflectionPreset.Low, Effect<ScreenSpaceReflections>(GameProfile).preset.value);
-    }
-
-    [Fact]
-    public void Ao_quality_and_ssr_preset_are_put_back_when_the_master_switch_goes_off()
-    {
-        Load();
-        Cfg.PpAoTweak.Value = true;
-        Cfg.PpAoQuality.Value = AoQualityChoice.Lowest;
-        Cfg.SsrMode.Value = FxMode.ForceOn;
-        Frames();
-        Cfg.MasterEnable.Value = false;
+        if (byMasterSwitch) Cfg.MasterEnable.Value = false;
+        else { Cfg.PpAoTweak.Value = false; Cfg.SsrMode.Value = FxMode.GameDefault; }
         Frames();
         Assert.Equal(AmbientOcclusionQuality.High, Effect<AmbientOcclusion>(GameProfile).quality.value);
         Assert.Equal(ScreenSpaceReflectionPreset.Low, Effect<ScreenSpaceReflections>(GameProfile).preset.value);
