@@ -59,7 +59,6 @@ namespace UnityEngine
             Time.unscaledTime += step;
             List<KeyCode> keys = Pressed.ToList();
             Pressed.Clear();
-            Down.Clear();
             Down.UnionWith(keys);
 
             List<MonoBehaviour> live = Behaviours();
