@@ -73,8 +73,8 @@ namespace UnityEngine
         /// <summary>The game quits: every object is destroyed.</summary>
         public static void Quit()
         {
-            foreach (GameObject go in Objects.ToList()) DestroyNow(go);
-            foreach (ScriptableObject a in Assets.ToList()) DestroyNow(a);
+            Kept.Clear();
+            Unload();
         }
 
         // A scene load destroys every object not marked DontDestroyOnLoad.
