@@ -54,6 +54,7 @@ namespace UngodlyGFX
         private float _baseHudAlpha = 1f;
         private bool _inputFrozen;
         private float _frozenTimeScale = 1f;
+        private bool _menuPaused;
         private readonly System.Collections.Generic.List<WallMouseLook> _frozenWall = new System.Collections.Generic.List<WallMouseLook>(4);
         private readonly System.Collections.Generic.List<bool> _frozenWallPause = new System.Collections.Generic.List<bool>(4);
         private readonly System.Collections.Generic.List<MouseLook> _frozenLook = new System.Collections.Generic.List<MouseLook>(4);
@@ -1149,10 +1150,11 @@ namespace UngodlyGFX
             _inputFrozen = freeze;
             if (freeze)
             {
-                if (Cfg.PauseWhileMenuOpen.Value)
+                _menuPaused = Cfg.PauseWhileMenuOpen.Value;
+                if (_menuPaused)
                 {
                     // The time scale is saved only when pausing is enabled, and it is restored
-                    // under the same condition.
+                    // only if this open paused the game, whatever the setting is by the close.
                     _frozenTimeScale = Time.timeScale;
                     Time.timeScale = 0f; // singleplayer: gameplay pauses while the mod menu is open
                 }
@@ -1184,7 +1186,7 @@ namespace UngodlyGFX
             {
                 // The saved time scale is put back only if it is still 0. A value something else
                 // set in the meantime is left as it is.
-                if (Cfg.PauseWhileMenuOpen.Value && Mathf.Approximately(Time.timeScale, 0f))
+                if (_menuPaused && Mathf.Approximately(Time.timeScale, 0f))
                     Time.timeScale = _frozenTimeScale;
                 // Entries destroyed while the menu was open are skipped, and their saved values
                 // are dropped.

@@ -61,6 +61,23 @@ public class MenuTests : HostTest
     }
 
     [Fact]
+    public void Closing_the_menu_restores_the_time_scale_only_if_opening_it_paused_the_game()
+    {
+        Load();
+        Press(KeyCode.F10);
+        Click("Pause While Menu Open");
+        Press(KeyCode.F10);
+        Assert.Equal(1f, Time.timeScale);
+
+        // The game pauses itself; a pause switched on while the menu is open leaves it paused.
+        Time.timeScale = 0f;
+        Press(KeyCode.F10);
+        Click("Pause While Menu Open");
+        Press(KeyCode.F10);
+        Assert.Equal(0f, Time.timeScale);
+    }
+
+    [Fact]
     public void The_overlay_shows_fps_and_what_is_enforced_in_its_corner()
     {
         Load();
