@@ -440,15 +440,15 @@ namespace UngodlyGFX
         }
 
         /// <summary>
-        /// Unlike ApplyTri, the non-forced mode here writes the captured enabled state on every
-        /// pass. A component outside ForceOn and ForceOff is therefore held at its first-seen
-        /// state, not left to the game.
+        /// ApplyTri for a component's enabled state. The caller keeps the enforced flag per
+        /// feature, so the captured state is written back only on the pass after enforcement
+        /// ends, and otherwise the game's value is left alone.
         /// </summary>
-        private static void ApplyTriComp(FxMode mode, Behaviour b, bool baseline)
+        private static void ApplyTriComp(FxMode mode, Behaviour b, bool baseline, bool wasEnforced)
         {
             if (mode == FxMode.ForceOn) { if (!b.enabled) b.enabled = true; }
             else if (mode == FxMode.ForceOff) { if (b.enabled) b.enabled = false; }
-            else if (b.enabled != baseline) b.enabled = baseline;
+            else if (wasEnforced && b.enabled != baseline) b.enabled = baseline;
         }
 
         // ------------------------------------------------------------------
@@ -464,6 +464,7 @@ namespace UngodlyGFX
         private float _baseFogDensity, _baseFogStart, _baseFogEnd;
         private bool _fogEnforced;
         private bool _terrainEnforced, _fogVolEnforced;
+        private bool _amplifyEnforced, _amplifyTweaked, _sssaoEnforced, _sssaoTweaked, _godRaysEnforced;
 
         internal void ApplyCameraWorld()
         {
@@ -646,10 +647,10 @@ namespace UngodlyGFX
                     _baseAmplifyEnabled[id] = a.enabled;
                     _baseAmplifyValues[id] = new AmplifySnapshot { Intensity = a.Intensity, Radius = a.Radius, Power = a.PowerExponent, Samples = a.SampleCount, Downsample = a.Downsample, Blur = a.BlurEnabled, BlurSharp = a.BlurSharpness, Fade = a.FadeEnabled, FadeStart = a.FadeStart, FadeLen = a.FadeLength };
                 }
-                ApplyTriComp(Cfg.AmplifyAoMode.Value, a, _baseAmplifyEnabled[id]);
+                ApplyTriComp(Cfg.AmplifyAoMode.Value, a, _baseAmplifyEnabled[id], _amplifyEnforced);
                 // With ForceOff the tweak values are neither written nor restored; the component
-                // is disabled, so its parameters are left as they were. With tweaking off, the
-                // snapshot is rewritten on every pass.
+                // is disabled, so its parameters are left as they were. The snapshot is written
+                // back once, on the pass after tweaking goes off.
                 if (Cfg.AmplifyAoMode.Value != FxMode.ForceOff && Cfg.AmplifyAoTweak.Value)
                 {
                     a.Intensity = Cfg.AmplifyAoIntensity.Value;
@@ -663,7 +664,7 @@ namespace UngodlyGFX
                     a.FadeStart = Cfg.AmplifyAoFadeStart.Value;
                     a.FadeLength = Cfg.AmplifyAoFadeLength.Value;
                 }
-                else if (!Cfg.AmplifyAoTweak.Value)
+                else if (!Cfg.AmplifyAoTweak.Value && _amplifyTweaked)
                 {
                     AmplifySnapshot s = _baseAmplifyValues[id];
                     a.Intensity = s.Intensity; a.Radius = s.Radius; a.PowerExponent = s.Power;
@@ -672,6 +673,8 @@ namespace UngodlyGFX
                     a.FadeEnabled = s.Fade; a.FadeStart = s.FadeStart; a.FadeLength = s.FadeLen;
                 }
             }
+            _amplifyEnforced = Cfg.AmplifyAoMode.Value != FxMode.GameDefault;
+            _amplifyTweaked = Cfg.AmplifyAoTweak.Value;
 
             // SSSAO.
             for (int i = 0; i < _sssao.Length; i++)
@@ -686,7 +689,7 @@ namespace UngodlyGFX
                     _baseSssaoEnabled[id] = s.enabled;
                     _baseSssaoValues[id] = new SssaoSnapshot { Intensity = s.m_OcclusionIntensity, Radius = s.m_Radius, Quality = s.m_Quality, Down = s.m_Downsampling };
                 }
-                ApplyTriComp(Cfg.SssaoMode.Value, s, _baseSssaoEnabled[id]);
+                ApplyTriComp(Cfg.SssaoMode.Value, s, _baseSssaoEnabled[id], _sssaoEnforced);
                 if (Cfg.SssaoMode.Value != FxMode.ForceOff && Cfg.SssaoTweak.Value)
                 {
                     s.m_OcclusionIntensity = Cfg.SssaoIntensity.Value;
@@ -694,12 +697,14 @@ namespace UngodlyGFX
                     s.m_Quality = (SimpleScreenSpaceAmbientOcclusion.Quality)Cfg.SssaoQuality.Value;
                     s.m_Downsampling = Cfg.SssaoDownsampling.Value;
                 }
-                else if (!Cfg.SssaoTweak.Value)
+                else if (!Cfg.SssaoTweak.Value && _sssaoTweaked)
                 {
                     SssaoSnapshot b = _baseSssaoValues[id];
                     s.m_OcclusionIntensity = b.Intensity; s.m_Radius = b.Radius; s.m_Quality = b.Quality; s.m_Downsampling = b.Down;
                 }
             }
+            _sssaoEnforced = Cfg.SssaoMode.Value != FxMode.GameDefault;
+            _sssaoTweaked = Cfg.SssaoTweak.Value;
 
             // Fog volumes.
             if (Cfg.FogVolumePerf.Value)
@@ -738,8 +743,9 @@ namespace UngodlyGFX
                 // The enabled state is captured before the first ApplyTriComp call. The [id]
                 // lookup on the next line depends on it.
                 if (!_baseGodRays.ContainsKey(id)) _baseGodRays[id] = c.enabled;
-                ApplyTriComp(Cfg.GodRaysMode.Value, c, _baseGodRays[id]);
+                ApplyTriComp(Cfg.GodRaysMode.Value, c, _baseGodRays[id], _godRaysEnforced);
             }
+            _godRaysEnforced = Cfg.GodRaysMode.Value != FxMode.GameDefault;
 
             // Terrain distances / density.
             if (Cfg.TerrainOverride.Value)
@@ -1041,7 +1047,7 @@ namespace UngodlyGFX
 
         // Return any FX components the mod toggled and any values it tweaked to what we captured at
         // first sight. Staged disable still reverts each feature as it turns off; this catches the
-        // rest when the master switch goes away.
+        // rest, once, when the master switch goes away.
         private void RestoreWorldFxToOriginals()
         {
             for (int i = 0; i < _amplify.Length; i++)
@@ -1050,9 +1056,9 @@ namespace UngodlyGFX
                 if (a == null) continue;
                 int id = a.GetInstanceID();
                 bool be;
-                if (_baseAmplifyEnabled.TryGetValue(id, out be)) a.enabled = be;
+                if (_amplifyEnforced && _baseAmplifyEnabled.TryGetValue(id, out be)) a.enabled = be;
                 AmplifySnapshot s;
-                if (_baseAmplifyValues.TryGetValue(id, out s))
+                if (_amplifyTweaked && _baseAmplifyValues.TryGetValue(id, out s))
                 {
                     a.Intensity = s.Intensity; a.Radius = s.Radius; a.PowerExponent = s.Power;
                     a.SampleCount = s.Samples; a.Downsample = s.Downsample;
@@ -1066,9 +1072,9 @@ namespace UngodlyGFX
                 if (s == null) continue;
                 int id = s.GetInstanceID();
                 bool be;
-                if (_baseSssaoEnabled.TryGetValue(id, out be)) s.enabled = be;
+                if (_sssaoEnforced && _baseSssaoEnabled.TryGetValue(id, out be)) s.enabled = be;
                 SssaoSnapshot v;
-                if (_baseSssaoValues.TryGetValue(id, out v))
+                if (_sssaoTweaked && _baseSssaoValues.TryGetValue(id, out v))
                 {
                     s.m_OcclusionIntensity = v.Intensity; s.m_Radius = v.Radius; s.m_Quality = v.Quality; s.m_Downsampling = v.Down;
                 }
@@ -1087,8 +1093,9 @@ namespace UngodlyGFX
             {
                 Crepuscular c = _godRays[i];
                 bool be;
-                if (c != null && _baseGodRays.TryGetValue(c.GetInstanceID(), out be)) c.enabled = be;
+                if (_godRaysEnforced && c != null && _baseGodRays.TryGetValue(c.GetInstanceID(), out be)) c.enabled = be;
             }
+            _amplifyEnforced = _amplifyTweaked = _sssaoEnforced = _sssaoTweaked = _godRaysEnforced = false;
             if (_terrainEnforced)
             {
                 _terrainEnforced = false;

@@ -23,6 +23,8 @@ internal class PostFxApplier
 		public bool Existed;
 		public bool AddedByUs;
 		public bool Active, EnabledOverride, EnabledValue;
+		// True while the effect's on/off state or its parameters hold what we wrote.
+		public bool Forced, Tweaked;
 		public readonly Dictionary<string, FSnap> F = new Dictionary<string, FSnap>();
 		public readonly Dictionary<string, BSnap> B = new Dictionary<string, BSnap>();
 		public readonly Dictionary<string, ISnap> I = new Dictionary<string, ISnap>();
@@ -196,7 +198,7 @@ internal class PostFxApplier
 	// Shared Off/Leave/ForceOn mechanics. ForceOn activates and enables the
 	// effect, adding it to the profile when the profile doesn't carry it (such
 	// added settings are strictly ours). ForceOff deactivates it. Leave removes
-	// what we added, or puts the original on/off state back.
+	// what we added, or puts the original on/off state back once after a force.
 	private T ResolveEffect<T>(PostProcessProfile p, ProfileSnap ps, FxMode mode, out EffectSnap es)
 		where T : PostProcessEffectSettings
 	{
@@ -211,12 +213,14 @@ internal class PostFxApplier
 			eff.active = true;
 			eff.enabled.overrideState = true;
 			eff.enabled.value = true;
+			es.Forced = true;
 		}
 		else if (mode == FxMode.ForceOff)
 		{
 			// Only active is cleared. enabled keeps its value, so a later Leave puts back the
 			// recorded state.
 			if (eff != null) eff.active = false;
+			es.Forced = true;
 		}
 		else if (es.AddedByUs && eff != null)
 		{
@@ -227,8 +231,9 @@ internal class PostFxApplier
 			es.AddedByUs = false;
 			eff = null;
 		}
-		else if (eff != null && es.Existed)
+		else if (eff != null && es.Existed && es.Forced)
 		{
+			es.Forced = false;
 			eff.active = es.Active;
 			eff.enabled.overrideState = es.EnabledOverride;
 			eff.enabled.value = es.EnabledValue;
@@ -260,6 +265,7 @@ internal class PostFxApplier
 			// overwritten nor restored, while the effect is inactive.
 			if (Cfg.BloomMode.Value != FxMode.ForceOff && apply)
 			{
+				es.Tweaked = true;
 				blm.intensity.overrideState = true; blm.intensity.value = Cfg.BloomIntensity.Value;
 				blm.threshold.overrideState = true; blm.threshold.value = Cfg.BloomThreshold.Value;
 				blm.softKnee.overrideState = true; blm.softKnee.value = Cfg.BloomSoftKnee.Value;
@@ -267,8 +273,9 @@ internal class PostFxApplier
 				blm.anamorphicRatio.overrideState = true; blm.anamorphicRatio.value = Cfg.BloomAnamorphic.Value;
 				blm.fastMode.overrideState = true; blm.fastMode.value = Cfg.BloomFastMode.Value;
 			}
-			else if (!apply)
+			else if (!apply && es.Tweaked)
 			{
+				es.Tweaked = false;
 				RestF(es, "intensity", blm.intensity);
 				RestF(es, "threshold", blm.threshold);
 				RestF(es, "softKnee", blm.softKnee);
@@ -289,13 +296,15 @@ internal class PostFxApplier
 			bool apply = Cfg.PpAoTweak.Value || es.AddedByUs;
 			if (Cfg.PpAoMode.Value != FxMode.ForceOff && apply)
 			{
+				es.Tweaked = true;
 				ao.intensity.overrideState = true; ao.intensity.value = Cfg.PpAoIntensity.Value;
 				ao.radius.overrideState = true; ao.radius.value = Cfg.PpAoRadius.Value;
 				ao.quality.overrideState = true; ao.quality.value = (AmbientOcclusionQuality)Cfg.PpAoQuality.Value;
 				ao.ambientOnly.overrideState = true; ao.ambientOnly.value = Cfg.PpAoAmbientOnly.Value;
 			}
-			else if (!apply)
+			else if (!apply && es.Tweaked)
 			{
+				es.Tweaked = false;
 				RestF(es, "intensity", ao.intensity);
 				RestF(es, "radius", ao.radius);
 				RestB(es, "ambientOnly", ao.ambientOnly);
@@ -317,14 +326,16 @@ internal class PostFxApplier
 
 			if (Cfg.ColorTweak.Value)
 			{
+				s.Tweaked = true;
 				cg.postExposure.overrideState = true; cg.postExposure.value = Cfg.PostExposure.Value;
 				cg.contrast.overrideState = true; cg.contrast.value = Cfg.ColorContrast.Value;
 				cg.saturation.overrideState = true; cg.saturation.value = Cfg.ColorSaturation.Value;
 				cg.temperature.overrideState = true; cg.temperature.value = Cfg.ColorTemperature.Value;
 				cg.tint.overrideState = true; cg.tint.value = Cfg.ColorTint.Value;
 			}
-			else
+			else if (s.Tweaked)
 			{
+				s.Tweaked = false;
 				RestF(s, "postExposure", cg.postExposure);
 				RestF(s, "contrast", cg.contrast);
 				RestF(s, "saturation", cg.saturation);
@@ -342,11 +353,13 @@ internal class PostFxApplier
 			bool apply = Cfg.VignetteTweak.Value || es.AddedByUs;
 			if (Cfg.VignetteMode.Value != FxMode.ForceOff && apply)
 			{
+				es.Tweaked = true;
 				vig.intensity.overrideState = true; vig.intensity.value = Cfg.VignetteIntensity.Value;
 				vig.smoothness.overrideState = true; vig.smoothness.value = Cfg.VignetteSmoothness.Value;
 			}
-			else if (!apply)
+			else if (!apply && es.Tweaked)
 			{
+				es.Tweaked = false;
 				RestF(es, "intensity", vig.intensity);
 				RestF(es, "smoothness", vig.smoothness);
 			}
@@ -361,11 +374,13 @@ internal class PostFxApplier
 			bool apply = Cfg.ChromAbTweak.Value || es.AddedByUs;
 			if (Cfg.ChromAbMode.Value != FxMode.ForceOff && apply)
 			{
+				es.Tweaked = true;
 				ca.intensity.overrideState = true; ca.intensity.value = Cfg.ChromAbIntensity.Value;
 				ca.fastMode.overrideState = true; ca.fastMode.value = Cfg.ChromAbFastMode.Value;
 			}
-			else if (!apply)
+			else if (!apply && es.Tweaked)
 			{
+				es.Tweaked = false;
 				RestF(es, "intensity", ca.intensity);
 				RestB(es, "fast", ca.fastMode);
 			}
@@ -380,11 +395,13 @@ internal class PostFxApplier
 			bool apply = Cfg.MotionBlurTweak.Value || es.AddedByUs;
 			if (Cfg.MotionBlurMode.Value != FxMode.ForceOff && apply)
 			{
+				es.Tweaked = true;
 				mb.shutterAngle.overrideState = true; mb.shutterAngle.value = Cfg.MotionBlurShutter.Value;
 				mb.sampleCount.overrideState = true; mb.sampleCount.value = Cfg.MotionBlurSamples.Value;
 			}
-			else if (!apply)
+			else if (!apply && es.Tweaked)
 			{
+				es.Tweaked = false;
 				RestF(es, "shutter", mb.shutterAngle);
 				RestI(es, "samples", mb.sampleCount);
 			}
@@ -400,12 +417,14 @@ internal class PostFxApplier
 			bool apply = Cfg.GrainTweak.Value || es.AddedByUs;
 			if (Cfg.GrainMode.Value != FxMode.ForceOff && apply)
 			{
+				es.Tweaked = true;
 				grn.intensity.overrideState = true; grn.intensity.value = Cfg.GrainIntensity.Value;
 				grn.size.overrideState = true; grn.size.value = Cfg.GrainSize.Value;
 				grn.colored.overrideState = true; grn.colored.value = Cfg.GrainColored.Value;
 			}
-			else if (!apply)
+			else if (!apply && es.Tweaked)
 			{
+				es.Tweaked = false;
 				RestF(es, "intensity", grn.intensity);
 				RestF(es, "size", grn.size);
 				RestB(es, "colored", grn.colored);
@@ -427,9 +446,10 @@ internal class PostFxApplier
 		if (ssr != null) SnapE(es, "preset", ssr.preset);
 		if (ssr != null && Cfg.SsrMode.Value == FxMode.ForceOn)
 		{
+			es.Tweaked = true;
 			ssr.preset.overrideState = true; ssr.preset.value = (ScreenSpaceReflectionPreset)Cfg.SsrPreset.Value;
 		}
-		else RestE(es, "preset", ssr?.preset);
+		else if (es.Tweaked) { es.Tweaked = false; RestE(es, "preset", ssr?.preset); }
 	}
 
 	// Anti-aliasing - per camera, not per profile. The layer's original AA
@@ -585,11 +605,17 @@ internal class PostFxApplier
 		// Effects that were absent when first seen, yet present now because something else added
 		// them, are left untouched.
 		if (eff == null || !es.Existed) return;
-		eff.active = es.Active;
-		eff.enabled.overrideState = es.EnabledOverride;
-		eff.enabled.value = es.EnabledValue;
+		if (es.Forced)
+		{
+			es.Forced = false;
+			eff.active = es.Active;
+			eff.enabled.overrideState = es.EnabledOverride;
+			eff.enabled.value = es.EnabledValue;
+		}
 
-		// Every saved param is put back to exactly what it was before we got here.
+		// Every saved param we overrode is put back, once, to exactly what it was before we got here.
+		if (!es.Tweaked) return;
+		es.Tweaked = false;
 		if (eff is Bloom blm)
 		{
 			RestF(es, "intensity", blm.intensity);

@@ -203,6 +203,13 @@ public class OverrideTests : HostTest
         Assert.Equal(1, Find<FogVolumeRenderer>()._Downsample);
         Assert.True(Find<Crepuscular>().enabled);
         Assert.Equal((1f, 250f, 1500f, 250f), (t.detailObjectDensity, t.detailObjectDistance, t.treeDistance, t.treeBillboardDistance));
+
+        // Given back once: the game's own later changes stay.
+        amplify.enabled = false; amplify.Intensity = 0.3f;
+        sssao.enabled = true;
+        Find<Crepuscular>().enabled = false;
+        Frames(130);
+        Assert.Equal((false, 0.3f, true, false), (amplify.enabled, amplify.Intensity, sssao.enabled, Find<Crepuscular>().enabled));
     }
 
     [Fact]

@@ -44,6 +44,28 @@ public class PostFxTests : HostTest
         Assert.True(Effect<Bloom>(GameProfile).active);
         Assert.Equal((0.3f, 0.45f), (Effect<Vignette>(GameProfile).intensity.value, Effect<Vignette>(volume).intensity.value));
         Assert.Equal((180f, 10), (Effect<MotionBlur>(GameProfile).shutterAngle.value, Effect<MotionBlur>(GameProfile).sampleCount.value));
+
+        // Given back once: the game's own later changes stay.
+        Effect<Bloom>(GameProfile).active = false;
+        Find<GameOptions>().SetGFXMotionBlurSlider(90f);
+        Frames(130);
+        Assert.False(Effect<Bloom>(GameProfile).active);
+        Assert.Equal(90f, Effect<MotionBlur>(GameProfile).shutterAngle.value);
+    }
+
+    [Fact]
+    public void A_fresh_config_leaves_the_games_own_effect_changes_alone()
+    {
+        Load();
+        Find<GameOptions>().SetGFXMotionBlurSlider(90f);
+        Effect<Bloom>(GameProfile).active = false;
+        Find<AmplifyOcclusionEffect>().enabled = false;
+        Find<AmplifyOcclusionEffect>().Intensity = 0.3f;
+        Frames(130);
+
+        Assert.Equal(90f, Effect<MotionBlur>(GameProfile).shutterAngle.value);
+        Assert.False(Effect<Bloom>(GameProfile).active);
+        Assert.Equal((false, 0.3f), (Find<AmplifyOcclusionEffect>().enabled, Find<AmplifyOcclusionEffect>().Intensity));
     }
 
     [Fact]

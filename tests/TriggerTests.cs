@@ -103,5 +103,12 @@ public class TriggerTests : HostTest
         Assert.Null(DefaultCam.GetComponent<SuperSampler>());
         Assert.Null(DefaultCam.GetComponent<UngodlySharpen>());
         Assert.Equal(Game.GlitchShader, Engine.Rendered[DefaultCam].Blits.Single().Shader);
+
+        // Given back once: while off, the game's own changes stay.
+        profile.settings.OfType<Bloom>().Single().active = false;
+        Find<AmplifyOcclusionEffect>().enabled = false;
+        Frames(130);
+        Assert.False(profile.settings.OfType<Bloom>().Single().active);
+        Assert.False(Find<AmplifyOcclusionEffect>().enabled);
     }
 }
