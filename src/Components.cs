@@ -35,10 +35,10 @@ namespace UngodlyGFX
         private void Awake() { _cam = GetComponent<Camera>(); }
         private void OnDisable()
         {
-            ReleaseAll();
             // Only clears the target if it is still our scaled texture, so a target set by someone
-            // else is left in place.
+            // else is left in place. Checked before ReleaseAll, which nulls _rt.
             if (_cam != null && _cam.targetTexture == _rt) _cam.targetTexture = null;
+            ReleaseAll();
         }
         private void OnDestroy() { ReleaseAll(); }
 
