@@ -1035,14 +1035,10 @@ namespace UngodlyGFX
                 RenderSettings.fogStartDistance = _baseFogStart; RenderSettings.fogEndDistance = _baseFogEnd;
             }
 
-            var amp = Cfg.AmplifyAoMode.Value; bool ampT = Cfg.AmplifyAoTweak.Value;
-            var ssq = Cfg.SssaoMode.Value; bool ssqT = Cfg.SssaoTweak.Value;
-            // Reference to silence unused-local warnings; behavior intentionally unchanged.
             RestoreWorldFxToOriginals();
             RestoreUiToOriginals();
             PostFx.RestoreAll();
             StripCameraComponents();
-            System.GC.KeepAlive(amp); System.GC.KeepAlive(ampT); System.GC.KeepAlive(ssq); System.GC.KeepAlive(ssqT);
         }
 
         // Return any FX components the mod toggled and any values it tweaked to what we captured at
