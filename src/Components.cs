@@ -117,7 +117,7 @@ namespace UngodlyGFX
                 if (c == null) continue;
                 // Only components after this one in GetComponents order count, because Unity runs
                 // OnRenderImage in component order.
-                if (c == (MonoBehaviour)this) { seenSelf = true; continue; }
+                if (c == this) { seenSelf = true; continue; }
                 if (seenSelf && HasOnRenderImage(c.GetType()))
                 {
                     laterOri = true;
