@@ -433,11 +433,10 @@ internal class PostFxApplier
 
 		// ---- AutoExposure / DepthOfField ----------------------------------
 		// On/off only, no tweakable values.
-		EffectSnap skip;
 		// The returned settings and the snapshot are not needed here; only the on/off handling in
 		// ResolveEffect matters.
-		ResolveEffect<AutoExposure>(p, ps, Cfg.AutoExposureMode.Value, out skip);
-		ResolveEffect<DepthOfField>(p, ps, Cfg.DofMode.Value, out skip);
+		ResolveEffect<AutoExposure>(p, ps, Cfg.AutoExposureMode.Value, out _);
+		ResolveEffect<DepthOfField>(p, ps, Cfg.DofMode.Value, out _);
 
 		// ---- ScreenSpaceReflections --------------------------------------
 		// The preset is pinned only when the effect is forced on, and put back once the mode
@@ -505,7 +504,7 @@ internal class PostFxApplier
 
 			// Setting Applied before the switch makes GameDefault and RestoreAll write back the snapshot
 			// even when only the mode changed, as with Off.
-			if (!snap.Applied) snap.Applied = true;
+			snap.Applied = true;
 			switch (aa)
 			{
 				case AaChoice.Off:
