@@ -18,7 +18,7 @@ namespace UngodlyGFX
 
         private bool _stylesReady;
         private Texture2D _texBg, _texHeader, _texRow, _texAccent, _texBtn, _texBtnHover, _texThumb, _texRail;
-        private GUIStyle _stWindow, _stSection, _stLabel, _stDesc, _stValue, _stBtn, _stTabOn, _stTabOff, _stToggle, _stGrid;
+        private GUIStyle _stWindow, _stSection, _stLabel, _stDesc, _stValue, _stBtn, _stTabOn, _stTabOff, _stToggle, _stRow;
 
         private static readonly string[] TabNames =
         {
@@ -440,7 +440,7 @@ namespace UngodlyGFX
         /// </summary>
         private void Toggle(ConfigEntry<bool> e)
         {
-            GUILayout.BeginVertical(_stGrid);
+            GUILayout.BeginVertical(_stRow);
             bool v = GUILayout.Toggle(e.Value, "  " + Pretty(e.Definition.Key) + "   [" + (e.Value ? "ON" : "OFF") + "]", _stToggle);
             if (v != e.Value) e.Value = v;
             Desc(e);
@@ -456,7 +456,7 @@ namespace UngodlyGFX
             float min = 0f, max = 1f;
             var r = e.Description.AcceptableValues as AcceptableValueRange<float>;
             if (r != null) { min = r.MinValue; max = r.MaxValue; }
-            GUILayout.BeginVertical(_stGrid);
+            GUILayout.BeginVertical(_stRow);
             GUILayout.BeginHorizontal();
             GUILayout.Label(Pretty(e.Definition.Key), _stLabel, GUILayout.Width(230));
             float v = GUILayout.HorizontalSlider(e.Value, min, max, GUILayout.ExpandWidth(true));
@@ -477,7 +477,7 @@ namespace UngodlyGFX
             int min = 0, max = 10;
             var r = e.Description.AcceptableValues as AcceptableValueRange<int>;
             if (r != null) { min = r.MinValue; max = r.MaxValue; }
-            GUILayout.BeginVertical(_stGrid);
+            GUILayout.BeginVertical(_stRow);
             GUILayout.BeginHorizontal();
             GUILayout.Label(Pretty(e.Definition.Key), _stLabel, GUILayout.Width(230));
             // The float slider is rounded to the nearest integer, so dragging snaps; for example
@@ -502,7 +502,7 @@ namespace UngodlyGFX
             // Matching is by name, so a value with no named member (such as combined flags) gives
             // -1 and no button is highlighted.
             int idx = System.Array.IndexOf(names, e.Value.ToString());
-            GUILayout.BeginVertical(_stGrid);
+            GUILayout.BeginVertical(_stRow);
             GUILayout.Label(Pretty(e.Definition.Key), _stLabel);
             // At most five buttons per row; larger enums wrap onto further rows.
             int sel = GUILayout.SelectionGrid(idx, names, Mathf.Min(names.Length, 5), _stBtn);
@@ -515,7 +515,7 @@ namespace UngodlyGFX
 
         private void KeyPicker(ConfigEntry<KeyCode> e)
         {
-            GUILayout.BeginVertical(_stGrid);
+            GUILayout.BeginVertical(_stRow);
             GUILayout.BeginHorizontal();
             GUILayout.Label(Pretty(e.Definition.Key), _stLabel, GUILayout.Width(230));
             if (GUILayout.Button(_capturing == e ? "…press any key (Esc = cancel)…" : e.Value.ToString(), _stBtn, GUILayout.Height(24)))
@@ -531,7 +531,7 @@ namespace UngodlyGFX
 
         private void TextRow(ConfigEntry<string> e)
         {
-            GUILayout.BeginVertical(_stGrid);
+            GUILayout.BeginVertical(_stRow);
             GUILayout.Label(Pretty(e.Definition.Key), _stLabel);
             // A null value is shown as empty text; typing then writes a string, so null never
             // round-trips back.
@@ -632,10 +632,10 @@ namespace UngodlyGFX
             _stToggle.hover.textColor = Color.white;
             _stToggle.onHover.textColor = new Color(1f, 0.85f, 0.55f);
 
-            _stGrid = new GUIStyle();
-            _stGrid.normal.background = _texRow;
-            _stGrid.padding = new RectOffset(8, 8, 6, 2);
-            _stGrid.margin = new RectOffset(0, 0, 2, 2);
+            _stRow = new GUIStyle();
+            _stRow.normal.background = _texRow;
+            _stRow.padding = new RectOffset(8, 8, 6, 2);
+            _stRow.margin = new RectOffset(0, 0, 2, 2);
 
             // These lines change the shared GUI.skin rather than a copy, so every IMGUI slider
             // drawn afterwards uses these textures, not just this window's.
