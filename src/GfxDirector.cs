@@ -420,8 +420,8 @@ namespace UngodlyGFX
             if (Cfg.AsyncUploadBoost.Value)
             {
                 _asyncEnforced = true;
-                const int tbTarget = 4, bufTarget = 32;
-                if (QualitySettings.asyncUploadTimeSlice != tbTarget) QualitySettings.asyncUploadTimeSlice = tbTarget;
+                const int sliceTarget = 4, bufTarget = 32;
+                if (QualitySettings.asyncUploadTimeSlice != sliceTarget) QualitySettings.asyncUploadTimeSlice = sliceTarget;
                 if (QualitySettings.asyncUploadBufferSize != bufTarget) QualitySettings.asyncUploadBufferSize = bufTarget;
             }
             else if (_asyncEnforced) { _asyncEnforced = false; QualitySettings.asyncUploadTimeSlice = _truAsyncSlice; QualitySettings.asyncUploadBufferSize = _truAsyncBuffer; }
